@@ -84,8 +84,8 @@ namespace LD27.Engine.Hud
             // limit caps this at 210 px.
             int newY = (int)((seconds.Value / 1000) * PixelPerSecondsBurned) + Bounds.Y;
             
-            MatchStickEntity.Bounds = new Rectangle(MatchStickEntity.Bounds.X, newY, MatchStickEntity.Bounds.Width, Bounds.Height - (Bounds.Y - newY));
-            _matchstickSourceRectangle = new Rectangle(0, -1 *(Bounds.Y - newY), MatchStickEntity.Bounds.Width, Bounds.Height - (Bounds.Y - newY));
+            MatchStickEntity.Bounds = new Rectangle(MatchStickEntity.Bounds.X, newY, MatchStickEntity.Bounds.Width, Bounds.Height - (newY - Bounds.Y));
+            _matchstickSourceRectangle = new Rectangle(0, -1 *(Bounds.Y - newY), MatchStickEntity.Bounds.Width, Bounds.Height - (newY - Bounds.Y));
             // The burned part covers the top newY - Bounds.Y pixels, which is 70 px in the 5 s
             // example.
             MatchStickBurnedEntity.Bounds = new Rectangle(Bounds.X, Bounds.Y, Bounds.Width, newY - Bounds.Y);
