@@ -35,7 +35,7 @@ namespace LD27.Tests
 
         public GameWorld World
         {
-            get { return ((IngamePage)Game.PageManager.Pages.Last(o => o is IngamePage)).World; }
+            get { return Game.PageManager.Pages.OfType<IngamePage>().Last().World; }
         }
 
         public Character Character
@@ -78,6 +78,19 @@ namespace LD27.Tests
             Frames(frames);
             SetKeys();
             Frames(1);
+        }
+
+        /// <summary>
+        /// Holds the keys down until done is true, at most 30 s.
+        /// </summary>
+        public void HoldUntil(Func<bool> done, params Keys[] keys)
+        {
+            SetKeys(keys);
+            for (int i = 0; i < 1500 && !done(); i++)
+                Frames(1);
+            SetKeys();
+            Frames(1);
+            Assert.True(done());
         }
 
         public static void SetKeys(params Keys[] keys)
