@@ -34,9 +34,16 @@ namespace LD27.Engine
 
         private static readonly BlendState Multiply = new BlendState { ColorSourceBlend = Blend.DestinationColor, ColorDestinationBlend = Blend.SourceColor };
 
+        private class Tile
+        {
+            public Texture2D Texture;
+            public Rectangle Source;
+            public Rectangle Bounds;
+        }
+
         private readonly List<Tileset> _tilesets = new List<Tileset>();
-        private readonly List<KeyValuePair<int, Rectangle>> _tiles = new List<KeyValuePair<int, Rectangle>>();
-        private readonly List<KeyValuePair<Texture2D, Rectangle>> _walls = new List<KeyValuePair<Texture2D, Rectangle>>();
+        private readonly List<Tile> _tiles = new List<Tile>();
+        private readonly List<Tile> _walls = new List<Tile>();
         private readonly List<KeyValuePair<string, Vector2>> _startPoints = new List<KeyValuePair<string, Vector2>>();
         private int _tileWidth;
         private int _tileHeight;
@@ -114,10 +121,18 @@ namespace LD27.Engine
                         continue;
 
                     var bounds = new Rectangle(i % width * _tileWidth, i / width * _tileHeight, _tileWidth, _tileHeight);
-                    _tiles.Add(new KeyValuePair<int, Rectangle>(gids[i], bounds));
+                    Tileset tileset = _tilesets.Last(o => o.FirstGid <= gids[i]);
+                    int index = gids[i] - tileset.FirstGid;
+                    var tile = new Tile
+                    {
+                        Texture = tileset.Texture,
+                        Source = new Rectangle(index % tileset.Columns * _tileWidth, index / tileset.Columns * _tileHeight, _tileWidth, _tileHeight),
+                        Bounds = bounds
+                    };
+                    _tiles.Add(tile);
                     if ((string)layer.Attribute("name") == WallLayerName)
                     {
-                        _walls.Add(new KeyValuePair<Texture2D, Rectangle>(GetTileset(gids[i]).Texture, bounds));
+                        _walls.Add(tile);
                         BodyFactory.CreateRectangle(PhysicsWorld, PhysicsConverter.ToPhysicsValue(_tileWidth), PhysicsConverter.ToPhysicsValue(_tileHeight), 1f,
                                                     PhysicsConverter.ToPhysicsValue(bounds.Center.ToVector2()));
                     }
@@ -165,11 +180,6 @@ namespace LD27.Engine
             entity.Bounds = bounds;
             entity.EntityId = (int)mapObject.Attribute("id");
             node.AddEntity(entity);
-        }
-
-        private Tileset GetTileset(int gid)
-        {
-            return _tilesets.Last(o => o.FirstGid <= gid);
         }
 
         /// <summary>
@@ -234,7 +244,7 @@ namespace LD27.Engine
             _matchstickLight.BeginDrawingShadowCasters();
             _spriteBatch.Begin();
             foreach (var wall in _walls)
-                _spriteBatch.Draw(wall.Key, new Vector2(wall.Value.X, wall.Value.Y) - lightCorner, Color.Black);
+                _spriteBatch.Draw(wall.Texture, new Vector2(wall.Bounds.X, wall.Bounds.Y) - lightCorner, wall.Source, Color.Black);
             _spriteBatch.End();
             _matchstickLight.EndDrawingShadowCasters();
             _shadowmapResolver.ResolveShadows(_matchstickLight.RenderTarget, _matchstickLight.RenderTarget, _matchstickLight.LightPosition);
@@ -249,12 +259,7 @@ namespace LD27.Engine
             graphicsDevice.Clear(Color.Black);
             _spriteBatch.Begin();
             foreach (var tile in _tiles)
-            {
-                Tileset tileset = GetTileset(tile.Key);
-                int index = tile.Key - tileset.FirstGid;
-                var source = new Rectangle(index % tileset.Columns * _tileWidth, index / tileset.Columns * _tileHeight, _tileWidth, _tileHeight);
-                _spriteBatch.Draw(tileset.Texture, tile.Value, source, Color.White);
-            }
+                _spriteBatch.Draw(tile.Texture, tile.Bounds, tile.Source, Color.White);
             _spriteBatch.End();
             Traps.Draw(gameTime);
             Matches.Draw(gameTime);
