@@ -47,11 +47,12 @@ namespace LD27.Engine
 
         /// <summary>
         /// A moving body in Category.Cat1, the category that springs traps and collects pickups.
+        /// Round, so that sliding along a wall it does not catch where two wall tiles meet.
         /// </summary>
         protected override Body LoadPhysicsBody()
         {
-            var body = BodyFactory.CreateRectangle(World, PhysicsConverter.ToPhysicsValue(Bounds.Width), PhysicsConverter.ToPhysicsValue(Bounds.Height), 1f,
-                                                   PhysicsConverter.ToPhysicsValue(Bounds.Center.ToVector2()));
+            var body = BodyFactory.CreateCircle(World, PhysicsConverter.ToPhysicsValue(Bounds.Width / 2f), 1f,
+                                                PhysicsConverter.ToPhysicsValue(Bounds.Center.ToVector2()));
             body.BodyType = BodyType.Dynamic;
             body.FixedRotation = true;
             return body;

@@ -28,6 +28,11 @@ namespace LD27.Tests
             _game.Hold(60, Keys.Left, Keys.Up);
             Assert.InRange(_game.Character.Bounds.X, 31, 33);
             Assert.InRange(_game.Character.Bounds.Y, 31, 33);
+
+            // Sliding along the left wall's tiles down to the bottom wall, at y 544.
+            _game.Hold(220, Keys.Down);
+            Assert.InRange(_game.Character.Bounds.X, 31, 33);
+            Assert.InRange(_game.Character.Bounds.Bottom, 543, 545);
         }
 
         [Fact]

@@ -1,4 +1,4 @@
-// Stand-in for Farseer Physics' BodyFactory: the rectangle LD27 creates, built by Aether.Physics2D.
+// Stand-in for Farseer Physics' BodyFactory: the rectangles and the circle LD27 creates, built by Aether.Physics2D.
 using FarseerPhysics.Dynamics;
 using Microsoft.Xna.Framework;
 
@@ -14,6 +14,17 @@ namespace FarseerPhysics.Factories
             var body = new Body(world);
             body.Inner.Position = position;
             body.Inner.CreateRectangle(width, height, density, Vector2.Zero);
+            return body;
+        }
+
+        /// <summary>
+        /// A static body at position (its centre) holding one circle.
+        /// </summary>
+        public static Body CreateCircle(World world, float radius, float density, Vector2 position)
+        {
+            var body = new Body(world);
+            body.Inner.Position = position;
+            body.Inner.CreateCircle(radius, density, Vector2.Zero);
             return body;
         }
     }
