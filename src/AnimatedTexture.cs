@@ -70,6 +70,7 @@ namespace LD27
 
             if ( !_drawnFirstFrame )
             {
+                _lastFrameChangeTime = gameTime.TotalGameTime;
                 return false;
             }
 

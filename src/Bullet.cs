@@ -56,6 +56,12 @@ namespace LD27
         {
             base.Update(gameTime);
 
+            if ( Destroying )
+            {
+                // already destroyed once
+                return;
+            }
+
             if ( IsAntiEnemy && !Level.IsVisible( this ))
             {
                 Destroy(gameTime);

@@ -22,6 +22,7 @@ namespace LD27
         Texture2D _waterlineTexture;
         SoundEffect _shipSound;
         SoundEffect _music;
+        SoundEffectInstance _musicInstance;
 
         Camera _camera;
         SpriteBatch _spriteBatch;
@@ -32,7 +33,7 @@ namespace LD27
         float _elapsedTime = 0;
         int _fps = 0;
 
-        int _shipPosition;
+        float _shipPosition;
         bool _firstDraw;
 
         List<Fish> _fishes = new List<Fish>();
@@ -72,6 +73,7 @@ namespace LD27
             base.Initialize();
 
             graphics.IsFullScreen = true;
+            graphics.ApplyChanges();
         }
 
         public static LD27Game Game
@@ -99,10 +101,10 @@ namespace LD27
 
             _shipSound = Content.Load<SoundEffect>("ShipSound");
             _music = Content.Load<SoundEffect>("FishMusic");
-            var instance = _music.CreateInstance();
+            _musicInstance = _music.CreateInstance();
 
-            instance.IsLooped = true;
-            instance.Play();
+            _musicInstance.IsLooped = true;
+            _musicInstance.Play();
         }
 
         public float SkyHeight { get; private set; }
@@ -159,7 +161,7 @@ namespace LD27
             if (Keyboard.GetState().IsKeyDown(Keys.Escape))
                 Exit();
 
-            var elapsedMs = gameTime.ElapsedGameTime.Milliseconds / 2;
+            var elapsedMs = (float)gameTime.ElapsedGameTime.TotalMilliseconds / 2;
 
             var keyboardState = Keyboard.GetState();
 

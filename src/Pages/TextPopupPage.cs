@@ -77,7 +77,8 @@ namespace LD27.Pages
 
         public override void UnloadPage()
         {
-            
+            GamePageManager.Game.Window.ClientSizeChanged -= Window_ClientSizeChanged;
+            _whiteTexture.Dispose();
         }
 
 

@@ -90,20 +90,23 @@ namespace LD27.Pages
 
             // Sized to the viewport at initialization and rebuilt in Window_ClientSizeChanged.
             _screenShadows = new RenderTarget2D(GamePageManager.GraphicsDevice, GamePageManager.GraphicsDevice.Viewport.Width, GamePageManager.GraphicsDevice.Viewport.Height);
+            _backgroundTarget = new RenderTarget2D(GamePageManager.GraphicsDevice, GamePageManager.GraphicsDevice.Viewport.Width, GamePageManager.GraphicsDevice.Viewport.Height);
             _background = _contentManager.Load<Texture2D>("titleBackground");
         }
 
         void Window_ClientSizeChanged(object sender, EventArgs e)
         {
+            _screenShadows.Dispose();
             _screenShadows = new RenderTarget2D(GamePageManager.Game.GraphicsDevice, GamePageManager.Game.GraphicsDevice.Viewport.Width, GamePageManager.Game.GraphicsDevice.Viewport.Height);
-            // This is the only place the background target is created, and Update and
-            // RenderBackground both read its size.
+            // Update and RenderBackground both read the background target's size.
+            _backgroundTarget.Dispose();
             _backgroundTarget = new RenderTarget2D(GamePageManager.GraphicsDevice, GamePageManager.GraphicsDevice.Viewport.Width, GamePageManager.GraphicsDevice.Viewport.Height);
         }
 
         public override void UnloadPage()
         {
-           
+            GamePageManager.Game.Window.ClientSizeChanged -= Window_ClientSizeChanged;
+            GamePageManager.Game.Components.Remove(_quadRenderComponent);
         }
 
         public override void Draw(GameTime gameTime)

@@ -56,6 +56,13 @@ namespace LD27.Tests
             Assert.True(MostGreen(exitText) < 40);
         }
 
+        [Fact]
+        public void ATitlePageShownWithoutAResizeHoversToo()
+        {
+            _game.Game.PageManager.AddPage(new TitlePage(_game.Game.Content, _game.Game), true);
+            HoveringStartOrExitTurnsItRed();
+        }
+
         /// <summary>
         /// White text keeps its green; red text has none.
         /// </summary>
