@@ -38,7 +38,7 @@ namespace LD27.Engine
             base.Init(world);
             
             Texture = world.Game.Content.Load<Microsoft.Xna.Framework.Graphics.Texture2D>("StingTrap");
-            _soundEffect = ((SoundEffect)world.Game.Content.Load<SoundEffect>("Audio/sting"));
+            _soundEffect = world.Game.Content.Load<SoundEffect>("Audio/sting");
 
             Height = 64;
             Width = 64;

@@ -24,7 +24,7 @@ namespace LD27.Engine.LevelState
             state.Matches = world.CharacterNode.Character.Matches;
             // When false, Position stays null and ApplyState leaves the body where the new map
             // placed it.
-            state.Position = !saveCharacterPosition ? (System.Nullable<Microsoft.Xna.Framework.Vector2>) null : PhysicsConverter.ToGameValue(world.CharacterNode.Character.Body.Position);
+            state.Position = !saveCharacterPosition ? (Vector2?) null : PhysicsConverter.ToGameValue(world.CharacterNode.Character.Body.Position);
 
             state.LightStartTime = world.CharacterNode.Character.MatchLightState.LightStartTime;
             state.ElapsedMatchTime = world.CharacterNode.Character.MatchLightState.ElapsedTime;
