@@ -7,7 +7,7 @@ namespace LD27.Engine
     class Match : CollectableEntity
     {
         private GameWorld _gameWorld;
-        private Texture2D _torchTexture;
+        private Texture2D _matchTexture;
 
         /// <summary>
         /// Matches are static pickups.
@@ -18,7 +18,7 @@ namespace LD27.Engine
 
         public override void Draw(GameTime gameTime, EntityNode node)
         {
-            node.SpriteBatch.Draw(_torchTexture, Bounds, Color.White);
+            node.SpriteBatch.Draw(_matchTexture, Bounds, Color.White);
         }
 
         public override void Init(GameWorld world)
@@ -26,7 +26,7 @@ namespace LD27.Engine
             base.Init(world);
 
             _gameWorld = world;
-            _torchTexture = world.Game.Content.Load<Texture2D>("Match");
+            _matchTexture = world.Game.Content.Load<Texture2D>("Match");
         }
 
         /// <summary>

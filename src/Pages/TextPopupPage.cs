@@ -46,8 +46,8 @@ namespace LD27.Pages
             World physicsWorld = new World(new Vector2(0, 0f));
 
             _keyboardHandler = new KeyboardHandler();
-            Trigger escapeTrigger = _keyboardHandler.GetTrigger(Keys.Enter);
-            escapeTrigger.Triggered += OnEscapePressed;
+            Trigger enterTrigger = _keyboardHandler.GetTrigger(Keys.Enter);
+            enterTrigger.Triggered += OnEnterPressed;
 
             _fireNode = new EntityNode(_game.GraphicsDevice);
             _fireNode.Init();
@@ -65,7 +65,7 @@ namespace LD27.Pages
             _whiteTexture.SetData(new[] { Color.White });
         }
 
-        private void OnEscapePressed(GameTime time)
+        private void OnEnterPressed(GameTime time)
         {
             GamePageManager.RemovePage(this);
         }
